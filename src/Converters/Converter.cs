@@ -1,0 +1,24 @@
+using System;
+using System.Globalization;
+
+using Xamarin.Forms;
+
+namespace DRAREZA.Converters
+{
+    /// <summary>
+    /// Boolean inverter for bindings; both directions negate, and a value that is not a bool throws
+    /// on the cast.
+    /// </summary>
+    public class Converter : IValueConverter
+    {
+        public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            return !(bool)value;
+        }
+
+        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            return !(bool)value;
+        }
+    }
+}

@@ -1,0 +1,12 @@
+namespace DRAREZA.Enum
+{
+    /// <summary>
+    /// Grouping keys for the margin query.
+    /// </summary>
+    public enum EnumAgrupamento
+    {
+        EMPRESA,
+        MODELO,
+        VENDEDOR
+    }
+}
