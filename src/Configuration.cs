@@ -20,6 +20,6 @@ namespace DRAREZA
 
         public static string CaminhoImagemModelo => "ModeloVeiculo/ImagemPrincipal/";
 
-        public static string ApiUrl => "http://server.example/app/api/";
+        public static string ApiUrl => System.Environment.GetEnvironmentVariable("API_URL") ?? "http://server.example/app/api/";
     }
 }

@@ -21,7 +21,7 @@ namespace DRAREZA.Api
         /// On success it returns a new user carrying the submitted credentials and the issued
         /// token; otherwise it returns an empty user beside the response.
         /// </summary>
-        public async Task<(HttpResponseMessage response, UsuarioModel usuarioLocal)> Login(UsuarioModel usuario)
+        public async Task<(HttpResponseMessage result, UsuarioModel user)> Login(UsuarioModel usuario)
         {
             // This client has no base address, so the full URL is joined by hand below.
             using (var _client = new HttpClient())

@@ -2,8 +2,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Xamarin.Forms.Internals;
 using DRAREZA.ViewModel.Estoque;
-using DRAREZA.Model.Blocks;
-using DRAREZA.Helpers;
 using Xam.Plugin.TabView;
 
 namespace DRAREZA.View.Estoque

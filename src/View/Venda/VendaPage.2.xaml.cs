@@ -1,28 +1,13 @@
 using CarouselView.FormsPlugin.Abstractions;
-using DRAREZA.Util;
-using DRAREZA.View.ShowContextPages;
 using DRAREZA.ViewModel;
-using DRAREZA.ViewModel.Filtros;
 using DRAREZA.ViewModel.Venda;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace DRAREZA.View.Venda
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class VendaPage : ContentPage
     {
-        public VendaPage()
-        {
-            InitializeComponent();
-            // Clearing SelectedItem inside ItemSelected keeps the tapped row from staying
-            // highlighted; the handler fires again with a null item, so any handler added later
-            // must ignore null.
-            FilialListView.ItemSelected += (sender, e) => { ((ListView)sender).SelectedItem = null; };
-            ModeloListView.ItemSelected += (sender, e) => { ((ListView)sender).SelectedItem = null; };
-            VendedorListView.ItemSelected += (sender, e) => { ((ListView)sender).SelectedItem = null; };
-        }
-
         /// <summary>
         /// Looks in the page's own resources first, then falls back to the application's; the
         /// fallback indexer throws if neither holds the key.

@@ -1,16 +1,10 @@
 using Acr.UserDialogs;
 using Plugin.Connectivity;
-using DRAREZA.API;
-using DRAREZA.API_Services;
-using DRAREZA.Models;
-using DRAREZA.Servico;
-using DRAREZA.Util;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace DRAREZA.View.Venda
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class VendaPage : ContentPage
     {
         private DataTemplate CriarTemplateModelo()

@@ -11,6 +11,9 @@ namespace DRAREZA.View.Venda
             // The page shows its own header label instead of the navigation bar.
             NavigationPage.SetHasNavigationBar(this, false);
             BindingContext = new VendaViewModel() { HeaderLabel = "Venda" };
+            CarrosselVendas.ItemTemplate = CreateMargemItemTemplate();
+            FilialListView.ItemTemplate = new DataTemplate(CreateResumoVendaCell);
+            ModeloListView.ItemTemplate = CriarTemplateModelo();
 
             TabViewVenda.PositionChanging += TabViewPositionChanging;
             // Clearing SelectedItem right after selection leaves no row highlighted, so tapping
