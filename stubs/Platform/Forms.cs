@@ -1,0 +1,110 @@
+// Plain stand-in for the Xamarin.Forms platform (Forms.Init and the renderers of a phone head): no
+// Xamarin.Forms platform for this machine is served. Init sets Device.PlatformServices and the
+// system resources so that App and its XAML run on net10.0; Show marks the page in front as shown
+// by a platform, as a renderer does, so that DisplayAlert and DisplayActionSheet are sent.
+using System;
+using System.IO;
+using System.Net.Http;
+using System.Reflection;
+using System.Security.Cryptography;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+using Xamarin.Forms;
+using Xamarin.Forms.Internals;
+
+namespace Platform
+{
+    public static class Forms
+    {
+        public static void Init()
+        {
+            Device.PlatformServices = new PlatformServices();
+            DependencyService.Register<ISystemResourcesProvider, SystemResourcesProvider>();
+            // A phone gives every app its own data folder; here it may not exist yet.
+            Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create));
+        }
+
+        public static void Show(Application app)
+        {
+            Enable(app.MainPage);
+            app.PropertyChanged += (sender, e) =>
+            {
+                if (e.PropertyName == nameof(Application.MainPage))
+                    Enable(app.MainPage);
+            };
+        }
+
+        static void Enable(Page page)
+        {
+            if (page != null)
+                page.IsPlatformEnabled = true;
+        }
+    }
+
+    class SystemResourcesProvider : ISystemResourcesProvider
+    {
+        public IResourceDictionary GetSystemResources() => new ResourceDictionary();
+    }
+
+    class PlatformServices : IPlatformServices
+    {
+        public bool IsInvokeRequired => false;
+        public string RuntimePlatform => "Console";
+        public OSAppTheme RequestedTheme => OSAppTheme.Light;
+
+        public void BeginInvokeOnMainThread(Action action) => action();
+        public Ticker CreateTicker() => new TimerTicker();
+        public Assembly[] GetAssemblies() => AppDomain.CurrentDomain.GetAssemblies();
+        public string GetHash(string input) => GetMD5Hash(input);
+        public string GetMD5Hash(string input)
+        {
+            using (var md5 = MD5.Create())
+                return BitConverter.ToString(md5.ComputeHash(Encoding.UTF8.GetBytes(input))).Replace("-", string.Empty);
+        }
+        public Color GetNamedColor(string name) => Color.Default;
+
+        public double GetNamedSize(NamedSize size, Type targetElementType, bool useOldSizes)
+        {
+            switch (size)
+            {
+                case NamedSize.Micro: return 10;
+                case NamedSize.Small:
+                case NamedSize.Caption: return 12;
+                case NamedSize.Medium: return 16;
+                case NamedSize.Large: return 20;
+                case NamedSize.Title: return 22;
+                case NamedSize.Header: return 24;
+                default: return 14;
+            }
+        }
+
+        public SizeRequest GetNativeSize(VisualElement view, double widthConstraint, double heightConstraint) => new SizeRequest(new Size(0, 0));
+        public async Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken)
+        {
+            using (var client = new HttpClient())
+                return new MemoryStream(await client.GetByteArrayAsync(uri, cancellationToken));
+        }
+        public IIsolatedStorageFile GetUserStoreForApplication() => throw new NotSupportedException();
+        public void OpenUriAction(Uri uri) { }
+        public void QuitApplication() => Environment.Exit(0);
+
+        public void StartTimer(TimeSpan interval, Func<bool> callback)
+        {
+            Timer timer = null;
+            timer = new Timer(_ =>
+            {
+                if (!callback())
+                    timer.Dispose();
+            }, null, interval, interval);
+        }
+    }
+
+    class TimerTicker : Ticker
+    {
+        Timer _timer;
+
+        protected override void EnableTimer() => _timer = new Timer(_ => SendSignals(), null, 0, 16);
+        protected override void DisableTimer() => _timer?.Dispose();
+    }
+}
