@@ -152,17 +152,17 @@ public static class ApiServidor
         var preco = vendas.Sum(v => v.VLVENDA);
         return preco == 0 ? 0 : Math.Round(vendas.Sum(v => v.VLMARGEM) / preco * 100, 2);
     }
-}
 
-public record Credencial(string Login, string Senha);
-public record Margem(string TPAGRUPAMENTO, string DTINICIO, string DTFIM);
-public record Usuario(string Login, string Senha);
-public record Loja(int CDEMPRESA, string DSEMPRESA, string DSTIPOLOGRADOURO, string DSLOGRADOURO, string NRRESIDENCIA, string DSBAIRRO, string DSMUNICIPIO, string SGUF);
-public record Modelo(string CDMODELOVEICULO, string CDMODELOPADRAO, string DSMODELOVEICULO);
-public record Veiculo(string NRCHASSI, string CDMODELOVEICULO, int CDEMPRESA, string DSIDESTADO, string NRANOMODELO, string DSCOR, string VLCOR, string NMVENDEDOR);
-public record Venda(int DIAS, int CDEMPRESA, string CDMODELOVEICULO, string NMVENDEDOR, double VLVENDA, double VLMARGEM)
-{
-    // A sale's date is kept as days before today, so that every period has figures on any day.
-    public DateTime Data => DateTime.Today.AddDays(-DIAS);
+    public record Credencial(string Login, string Senha);
+    public record Margem(string TPAGRUPAMENTO, string DTINICIO, string DTFIM);
+    public record Usuario(string Login, string Senha);
+    public record Loja(int CDEMPRESA, string DSEMPRESA, string DSTIPOLOGRADOURO, string DSLOGRADOURO, string NRRESIDENCIA, string DSBAIRRO, string DSMUNICIPIO, string SGUF);
+    public record Modelo(string CDMODELOVEICULO, string CDMODELOPADRAO, string DSMODELOVEICULO);
+    public record Veiculo(string NRCHASSI, string CDMODELOVEICULO, int CDEMPRESA, string DSIDESTADO, string NRANOMODELO, string DSCOR, string VLCOR, string NMVENDEDOR);
+    public record Venda(int DIAS, int CDEMPRESA, string CDMODELOVEICULO, string NMVENDEDOR, double VLVENDA, double VLMARGEM)
+    {
+        // A sale's date is kept as days before today, so that every period has figures on any day.
+        public DateTime Data => DateTime.Today.AddDays(-DIAS);
+    }
+    public record Dados(List<Usuario> Usuarios, List<Loja> Lojas, List<Modelo> Modelos, List<Veiculo> Veiculos, List<Venda> Vendas);
 }
-public record Dados(List<Usuario> Usuarios, List<Loja> Lojas, List<Modelo> Modelos, List<Veiculo> Veiculos, List<Venda> Vendas);

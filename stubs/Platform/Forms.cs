@@ -85,7 +85,7 @@ namespace Platform
             using (var client = new HttpClient())
                 return new MemoryStream(await client.GetByteArrayAsync(uri, cancellationToken));
         }
-        public IIsolatedStorageFile GetUserStoreForApplication() => throw new NotSupportedException();
+        public IIsolatedStorageFile GetUserStoreForApplication() => new IsolatedStorageFile();
         public void OpenUriAction(Uri uri) { }
         public void QuitApplication() => Environment.Exit(0);
 
@@ -106,5 +106,21 @@ namespace Platform
 
         protected override void EnableTimer() => _timer = new Timer(_ => SendSignals(), null, 0, 16);
         protected override void DisableTimer() => _timer?.Dispose();
+    }
+
+    // The app's own store (the image cache of UriImageSource), in a folder of its data folder.
+    class IsolatedStorageFile : IIsolatedStorageFile
+    {
+        readonly string _raiz = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "isolated");
+
+        string Caminho(string path) => Path.Combine(_raiz, path);
+
+        public Task CreateDirectoryAsync(string path) => Task.FromResult(Directory.CreateDirectory(Caminho(path)));
+        public Task<bool> GetDirectoryExistsAsync(string path) => Task.FromResult(Directory.Exists(Caminho(path)));
+        public Task<bool> GetFileExistsAsync(string path) => Task.FromResult(File.Exists(Caminho(path)));
+        public Task<DateTimeOffset> GetLastWriteTimeAsync(string path) => Task.FromResult(new DateTimeOffset(File.GetLastWriteTimeUtc(Caminho(path))));
+        public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access) => OpenFileAsync(path, mode, access, FileShare.Read);
+        public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access, FileShare share) =>
+            Task.FromResult<Stream>(new FileStream(Caminho(path), mode, access, share));
     }
 }
