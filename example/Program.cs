@@ -32,35 +32,31 @@ MessagingCenter.Subscribe<Page, ActionSheetArguments>(assinante, Page.ActionShee
     args.SetResult(Escolher(args.Title, null, botoes));
 }));
 
-var app = new App();
-Platform.Forms.Show(app);
+var app = Platform.Forms.Run(() =>
+{
+    var inicio = new App();
+    Platform.Forms.Show(inicio);
+    return inicio;
+});
 while (true)
 {
     while (dialogos.TryDequeue(out var dialogo))
         dialogo();
     var tela = new Tela();
-    try
-    {
-        tela.Imprimir(app.MainPage);
-    }
-    catch (InvalidOperationException)
-    {
-        // The page changed while it was printed (an answer from the API arrived): print it again.
-        continue;
-    }
+    Platform.Forms.Run(() => tela.Imprimir(app.MainPage));
     Console.Write("> ");
     var linha = Console.ReadLine();
     if (linha == null || linha.Trim() == "quit")
         break;
     linha = linha.Trim();
     if (linha == "back")
-        app.MainPage.SendBackButtonPressed();
+        Platform.Forms.Run(() => app.MainPage.SendBackButtonPressed());
     else if (linha.Contains('=') && int.TryParse(linha.Split('=')[0], out var n) && tela.Entradas.TryGetValue(n, out var entry))
-        entry.Text = linha.Substring(linha.IndexOf('=') + 1);
+        Platform.Forms.Run(() => { entry.Text = linha.Substring(linha.IndexOf('=') + 1); });
     else if (int.TryParse(linha, out n) && tela.Toques.TryGetValue(n, out var tocar))
-        tocar();
+        Platform.Forms.Run(tocar);
     else if (linha.Length > 0)
-        Console.WriteLine("?");
+        Console.WriteLine("? N taps N, N=text types into Entry N, back, quit");
     if (linha.Length > 0)
         Thread.Sleep(700);
 }

@@ -1,8 +1,12 @@
 // Plain stand-in for the Xamarin.Forms platform (Forms.Init and the renderers of a phone head): no
 // Xamarin.Forms platform for this machine is served. Init sets Device.PlatformServices and the
-// system resources so that App and its XAML run on net10.0; Show marks the page in front as shown
-// by a platform, as a renderer does, so that DisplayAlert and DisplayActionSheet are sent.
+// system resources so that App and its XAML run on net10.0, and starts the main (UI) thread with
+// its SynchronizationContext, as a phone has: what the user does runs there (Run), and so do the
+// continuations of the app's awaits. Show marks the page in front as shown by a platform, as a
+// renderer does, so that DisplayAlert and DisplayActionSheet are sent.
 using System;
+using System.Collections.Concurrent;
+using System.Runtime.ExceptionServices;
 using System.IO;
 using System.Net.Http;
 using System.Reflection;
@@ -17,13 +21,32 @@ namespace Platform
 {
     public static class Forms
     {
+        static readonly MainThread _mainThread = new MainThread();
+
         public static void Init()
         {
+            _mainThread.Start();
             Device.PlatformServices = new PlatformServices();
             DependencyService.Register<ISystemResourcesProvider, SystemResourcesProvider>();
             // A phone gives every app its own data folder; here it may not exist yet.
             Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create));
         }
+
+        /// <summary>
+        /// Runs on the main thread and waits for it, as a tap or a key press does on a phone.
+        /// </summary>
+        public static void Run(Action action) => _mainThread.Send(_ => action(), null);
+
+        public static T Run<T>(Func<T> func)
+        {
+            var result = default(T);
+            Run(() => { result = func(); });
+            return result;
+        }
+
+        internal static bool IsMainThread => Thread.CurrentThread == _mainThread.Thread;
+
+        internal static void BeginInvoke(Action action) => _mainThread.Post(_ => action(), null);
 
         public static void Show(Application app)
         {
@@ -42,6 +65,62 @@ namespace Platform
         }
     }
 
+    // One thread that runs, one after another, what is posted to it.
+    class MainThread : SynchronizationContext
+    {
+        readonly BlockingCollection<(SendOrPostCallback, object)> _queue = new BlockingCollection<(SendOrPostCallback, object)>();
+
+        public Thread Thread { get; private set; }
+
+        public void Start()
+        {
+            if (Thread != null)
+                return;
+            Thread = new Thread(() =>
+            {
+                SetSynchronizationContext(this);
+                foreach (var (callback, state) in _queue.GetConsumingEnumerable())
+                {
+                    try
+                    {
+                        callback(state);
+                    }
+                    catch (Exception e)
+                    {
+                        // What the app leaves unhandled (an async void that throws) is reported,
+                        // and the thread goes on.
+                        Console.Error.WriteLine(e);
+                    }
+                }
+            }) { IsBackground = true, Name = "main" };
+            Thread.Start();
+        }
+
+        public override void Post(SendOrPostCallback d, object state) => _queue.Add((d, state));
+
+        public override void Send(SendOrPostCallback d, object state)
+        {
+            if (Thread.CurrentThread == Thread)
+            {
+                d(state);
+                return;
+            }
+            Exception error = null;
+            using (var done = new ManualResetEventSlim())
+            {
+                Post(_ =>
+                {
+                    try { d(state); }
+                    catch (Exception e) { error = e; }
+                    finally { done.Set(); }
+                }, null);
+                done.Wait();
+            }
+            if (error != null)
+                ExceptionDispatchInfo.Capture(error).Throw();
+        }
+    }
+
     class SystemResourcesProvider : ISystemResourcesProvider
     {
         public IResourceDictionary GetSystemResources() => new ResourceDictionary();
@@ -49,11 +128,11 @@ namespace Platform
 
     class PlatformServices : IPlatformServices
     {
-        public bool IsInvokeRequired => false;
+        public bool IsInvokeRequired => !Forms.IsMainThread;
         public string RuntimePlatform => "Console";
         public OSAppTheme RequestedTheme => OSAppTheme.Light;
 
-        public void BeginInvokeOnMainThread(Action action) => action();
+        public void BeginInvokeOnMainThread(Action action) => Forms.BeginInvoke(action);
         public Ticker CreateTicker() => new TimerTicker();
         public Assembly[] GetAssemblies() => AppDomain.CurrentDomain.GetAssemblies();
         public string GetHash(string input) => GetMD5Hash(input);
@@ -94,8 +173,11 @@ namespace Platform
             Timer timer = null;
             timer = new Timer(_ =>
             {
-                if (!callback())
-                    timer.Dispose();
+                Forms.BeginInvoke(() =>
+                {
+                    if (!callback())
+                        timer.Dispose();
+                });
             }, null, interval, interval);
         }
     }
@@ -104,7 +186,7 @@ namespace Platform
     {
         Timer _timer;
 
-        protected override void EnableTimer() => _timer = new Timer(_ => SendSignals(), null, 0, 16);
+        protected override void EnableTimer() => _timer = new Timer(_ => Forms.BeginInvoke(() => SendSignals()), null, 0, 16);
         protected override void DisableTimer() => _timer?.Dispose();
     }
 
