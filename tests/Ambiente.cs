@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -89,6 +90,8 @@ namespace DRAREZA.Tests
             api.StartAsync().GetAwaiter().GetResult();
             Environment.SetEnvironmentVariable("API_URL", $"http://127.0.0.1:{porta}/app/api/");
 
+            // The dealer's managers use their phones in Portuguese (Brazil).
+            CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("pt-BR");
             Platform.Forms.Init();
             UserDialogs.Instance = new Dialogos();
             CrossConnectivity.Current = _conectividade;
@@ -169,7 +172,7 @@ namespace DRAREZA.Tests
         }
 
         public static List<string> Textos(Element elemento) =>
-            Platform.Forms.Run(() => Descendentes(elemento).OfType<Label>().Select(l => l.Text).Where(t => t != null).ToList());
+            Platform.Forms.Run(() => Descendentes(elemento).OfType<Label>().Select(l => l.Text?.Replace('\u00a0', ' ')).Where(t => t != null).ToList());
 
         public static T Encontrar<T>(Element elemento, Func<T, bool> condicao = null) where T : Element =>
             Platform.Forms.Run(() => Descendentes(elemento).OfType<T>().First(e => condicao == null || condicao(e)));

@@ -87,10 +87,10 @@ namespace DRAREZA.Tests
             var app = Home();
             var home = NaFrente(app);
 
-            Esperar(() => Textos(home).Contains("3 Unidades") && Textos(home).Contains("17.5%"));
+            Esperar(() => Textos(home).Contains("3 Unidades") && Textos(home).Contains("17,5%"));
             var textos = Textos(home);
             Assert.Equal(new[] { "2", "Vendas hoje", "2", "Vendas mês", "2", "Vendas trimestre" }, textos.Skip(textos.IndexOf("Vendas hoje") - 1).Take(6));
-            Assert.Contains("17.5%", textos);
+            Assert.Contains("17,5%", textos);
 
             Assert.IsType<EstoqueVeiculoPage>(Abrir(app, "Estoque"));
             Platform.Forms.Run(() => app.MainPage.SendBackButtonPressed());
@@ -158,10 +158,10 @@ namespace DRAREZA.Tests
             var venda = Abrir(app, "Venda");
             var abas = Encontrar<TabViewControl>(venda);
 
-            Esperar(() => Textos(venda).Contains("Filial Sul") && Textos(venda).Contains(" - 17.5%"));
+            Esperar(() => Textos(venda).Contains("Filial Sul") && Textos(venda).Contains(" - 17,5%"));
             var textos = Textos(venda);
-            Assert.Equal(new[] { "hoje", "¤700.00", " - 17.5%" }, textos.SkipWhile(t => t != "hoje").Take(3));
-            Assert.Equal(new[] { "Margem Total", "17.5%", "Qt. Vendas Total", "2 Veículos" }, textos.Skip(textos.IndexOf("17.5%") - 1).Take(4));
+            Assert.Equal(new[] { "hoje", "R$ 700,00", " - 17,5%" }, textos.SkipWhile(t => t != "hoje").Take(3));
+            Assert.Equal(new[] { "Margem Total", "17,5%", "Qt. Vendas Total", "2 Veículos" }, textos.Skip(textos.IndexOf("17,5%") - 1).Take(4));
             Assert.Equal(new[] { "Margem Total", "20%", "Qtd. de vendas", "1", "Filial Sul" }, textos.Skip(textos.IndexOf("Filial Sul") - 4).Take(5));
 
             TocarTexto(abas, "MODELO");
