@@ -37,7 +37,7 @@ namespace Xam.Plugin.TabView
         public event EventHandler<PositionChangingEventArgs> PositionChanging;
 
         public ObservableCollection<TabItem> ItemSource { get; } = new ObservableCollection<TabItem>();
-        public int SelectedTabIndex { get; private set; } = -1;
+        int _selecionada = -1;
 
         public Color HeaderSelectionUnderlineColor { get; set; }
         public Color HeaderBackgroundColor { get => _headers.BackgroundColor; set => _headers.BackgroundColor = value; }
@@ -78,21 +78,21 @@ namespace Xam.Plugin.TabView
                 if (item.Content != null)
                     SetInheritedBindingContext(item.Content, BindingContext);
             }
-            if (SelectedTabIndex < 0 && ItemSource.Count > 0)
+            if (_selecionada < 0 && ItemSource.Count > 0)
                 MostrarTab(0);
         }
 
-        public void SelecionarTab(int posicao)
+        void SelecionarTab(int posicao)
         {
-            if (posicao == SelectedTabIndex)
+            if (posicao == _selecionada)
                 return;
-            PositionChanging?.Invoke(this, new PositionChangingEventArgs { OldPosition = SelectedTabIndex, NewPosition = posicao });
+            PositionChanging?.Invoke(this, new PositionChangingEventArgs { OldPosition = _selecionada, NewPosition = posicao });
             MostrarTab(posicao);
         }
 
         void MostrarTab(int posicao)
         {
-            SelectedTabIndex = posicao;
+            _selecionada = posicao;
             _conteudo.Content = ItemSource[posicao].Content;
         }
 
