@@ -7,11 +7,13 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
+using System.Threading.Tasks;
 using Acr.UserDialogs;
 using DRAREZA.Api;
 using DRAREZA.Model;
 using DRAREZA.Services;
 using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Http;
 using Plugin.Connectivity;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
@@ -69,6 +71,10 @@ namespace DRAREZA.Tests
         public static DateTime ProximaData { get; set; }
         public static int Chamadas => _chamadas;
         public static bool Conectado { set => _conectividade.IsConnected = value; }
+        /// <summary>
+        /// Requests whose body holds this text answer one second late.
+        /// </summary>
+        public static string Atrasar { get; set; }
 
         static Ambiente()
         {
@@ -85,6 +91,11 @@ namespace DRAREZA.Tests
             api.Use(async (contexto, proximo) =>
             {
                 Interlocked.Increment(ref _chamadas);
+                contexto.Request.EnableBuffering();
+                var corpo = await new StreamReader(contexto.Request.Body, leaveOpen: true).ReadToEndAsync();
+                contexto.Request.Body.Position = 0;
+                if (Atrasar != null && corpo.Contains(Atrasar))
+                    await Task.Delay(1000);
                 await proximo();
             });
             api.StartAsync().GetAwaiter().GetResult();

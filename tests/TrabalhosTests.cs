@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Threading;
 using DRAREZA.Services;
 using DRAREZA.View.Estoque;
 using DRAREZA.View.Home;
@@ -181,6 +182,17 @@ namespace DRAREZA.Tests
 
             Esperar(() => Textos(venda).Contains("Desculpe, mas a lista está vazia."));
             Assert.DoesNotContain("Rui Costa", Textos(venda));
+
+            // An older range that answers after the newer one leaves the newer one's rows.
+            Atrasar = string.Format("{0:s}", DateTime.Today.AddDays(-15));
+            ProximaData = DateTime.Today.AddDays(-15);
+            Tocar(Encontrar<Label>(venda, l => l.Text == DateTime.Today.AddDays(-20).ToString("dd/MM/yyyy")));
+            ProximaData = DateTime.Today.AddDays(-401);
+            Tocar(Encontrar<Label>(venda, l => l.Text == DateTime.Today.AddDays(-15).ToString("dd/MM/yyyy")));
+            Esperar(() => Textos(venda).Contains("Rui Costa"));
+            Thread.Sleep(1500);
+            Atrasar = null;
+            Assert.Contains("Rui Costa", Textos(venda));
         }
 
         [Fact]

@@ -239,12 +239,17 @@ namespace DRAREZA.ViewModel.Venda
         {
             if (InternetValidacao.IsConnected())
             {
+                string dataInicio = DataInicioUTC, dataFim = DataFimUTC;
                 (var Response, var vendaModel) = await ApiVeiculo.BuscarMargem(new Margem
                 {
                     TPAGRUPAMENTO = EnumAgrupamento.EMPRESA.ToString(),
-                    DTINICIO = DataInicioUTC,
-                    DTFIM = DataFimUTC
+                    DTINICIO = dataInicio,
+                    DTFIM = dataFim
                 });
+
+                // A range that was changed while its answer came stays out of the list.
+                if (dataInicio != DataInicioUTC || dataFim != DataFimUTC)
+                    return;
 
                 Empresas = vendaModel;
 
@@ -260,12 +265,17 @@ namespace DRAREZA.ViewModel.Venda
         {
             if (InternetValidacao.IsConnected())
             {
+                string dataInicio = DataInicioUTC, dataFim = DataFimUTC;
                 (var Response, var vendaModel) = await ApiVeiculo.BuscarMargem(new Margem
                 {
                     TPAGRUPAMENTO = EnumAgrupamento.MODELO.ToString(),
-                    DTINICIO = DataInicioUTC,
-                    DTFIM = DataFimUTC
+                    DTINICIO = dataInicio,
+                    DTFIM = dataFim
                 });
+
+                // A range that was changed while its answer came stays out of the list.
+                if (dataInicio != DataInicioUTC || dataFim != DataFimUTC)
+                    return;
 
                 Modelos = vendaModel;
 
@@ -283,12 +293,17 @@ namespace DRAREZA.ViewModel.Venda
         {
             if (InternetValidacao.IsConnected())
             {
+                string dataInicio = DataInicioUTC, dataFim = DataFimUTC;
                 (var Response, var vendaModel) = await ApiVeiculo.BuscarMargem(new Margem
                 {
                     TPAGRUPAMENTO = EnumAgrupamento.VENDEDOR.ToString(),
-                    DTINICIO = DataInicioUTC,
-                    DTFIM = DataFimUTC
+                    DTINICIO = dataInicio,
+                    DTFIM = dataFim
                 });
+
+                // A range that was changed while its answer came stays out of the list.
+                if (dataInicio != DataInicioUTC || dataFim != DataFimUTC)
+                    return;
 
                 Vendedores = vendaModel;
 
