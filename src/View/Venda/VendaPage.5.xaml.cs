@@ -115,9 +115,9 @@ namespace DRAREZA.View.Venda
                 return;
             }
 
-            // The empty message follows the unfiltered list, so a list made up only of zero-total
-            // sellers still counts as not empty here.
-            GerenteMsgVisibility(!vendedores.Any());
+            // The empty message follows the sellers that reach the carousel, so a list made up only
+            // of zero-total sellers counts as empty here.
+            GerenteMsgVisibility(!vendedores.Any(v => v.VRVENDATOTAL > 0));
 
             // Only sellers with VRVENDATOTAL above zero reach the carousel; sellers with zero or
             // negative totals are dropped before the helper sorts them.
@@ -232,6 +232,8 @@ namespace DRAREZA.View.Venda
             // |         Renderiza numa aba os dados do Gerente         | //
             // --------------------------------------------------------- //
 
+            // Each visit replaces the Gerente tab of the one before.
+            tabView.ItemSource.Where(t => t.HeaderText == "Gerente").ToList().ForEach(t => tabView.ItemSource.Remove(t));
             tabView.AddTab(tbVendasGerenteTab1);
         }
 
@@ -327,13 +329,13 @@ namespace DRAREZA.View.Venda
             // Pole data is attached before the empty check, so the message reflects the list that
             // the carousel will actually show.
             RelatorioMtoVendedor = RetornaPoleDoRelatorio(RelatorioMtoVendedor);
-            VendedorMsgVisibility(RelatorioMtoVendedor.Any());
-
             TabItem vendasMeusValoresPage = CarregaCarouselVendedores(RelatorioMtoVendedor, LoadDataTemplate());
+            VendedorMsgVisibility(RelatorioMtoVendedor.Any());
 
             TabItem meusValoresTab = CriaTab("Vendedor", vendasMeusValoresPage, false);
 
-            // Each load adds another Vendedor tab to tabView without removing earlier ones.
+            // Each load replaces the Vendedor tab of the one before.
+            tabView.ItemSource.Where(t => t.HeaderText == "Vendedor").ToList().ForEach(t => tabView.ItemSource.Remove(t));
             tabView.AddTab(meusValoresTab);
 
             // Local sales figures are only stored and read for CodNivel 0, the same level that
@@ -345,13 +347,15 @@ namespace DRAREZA.View.Venda
         private void VendedorMsgVisibility(bool isVisible)
         {
             // Children[0] of the template root must be the Frame, and child 2 of its inner Grid is
-            // the one toggled.
-            Frame meuValoresFrame = (Frame)((Grid)Carousel.ItemTemplate.CreateContent()).Children[0];
-            ((Grid)meuValoresFrame.Content).Children[2].IsVisible = isVisible;
-            meuValoresFrame.BorderColor =
-                meuValoresFrame.BackgroundColor =
-                Carousel.BackgroundColor =
-                isVisible ? Color.Transparent : (Color)Application.Current.Resources["LightGray"];
+            // the one toggled, on every card that the carousel's template creates.
+            AlteraCardsDoCarousel(meuValoresFrame =>
+            {
+                ((Grid)meuValoresFrame.Content).Children[2].IsVisible = isVisible;
+                meuValoresFrame.BorderColor =
+                    meuValoresFrame.BackgroundColor =
+                    isVisible ? Color.Transparent : (Color)Application.Current.Resources["LightGray"];
+            });
+            Carousel.BackgroundColor = isVisible ? Color.Transparent : (Color)Application.Current.Resources["LightGray"];
         }
 
         private TabItem CarregaCarouselVendedores(IEnumerable<RelatorioControllo> vendedores, DataTemplate template)
@@ -375,111 +379,112 @@ namespace DRAREZA.View.Venda
 
         private DataTemplate LoadDataTemplate()
         {
-            Grid Recarga = new Grid
-            {
-                HorizontalOptions = LayoutOptions.FillAndExpand,
-                VerticalOptions = LayoutOptions.CenterAndExpand,
-                Margin = new Thickness(-10)
-            };
-
-            Recarga.RowDefinitions.Add(new RowDefinition { Height = new GridLengthTypeConverter().ConvertFromInvariantString("Auto") as GridLength? ?? new GridLength() });
-            Recarga.RowDefinitions.Add(new RowDefinition { Height = new GridLengthTypeConverter().ConvertFromInvariantString("Auto") as GridLength? ?? new GridLength() });
-            Recarga.RowDefinitions.Add(new RowDefinition { Height = new GridLengthTypeConverter().ConvertFromInvariantString("Auto") as GridLength? ?? new GridLength() });
-            Recarga.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLengthTypeConverter().ConvertFromInvariantString("*") as GridLength? ?? new GridLength() });
-            Recarga.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLengthTypeConverter().ConvertFromInvariantString("*") as GridLength? ?? new GridLength() });
-
-            Label MargemTotalMtoVendedorLabel = new Label();
-            MargemTotalMtoVendedorLabel.Text = "Margem";
-            MargemTotalMtoVendedorLabel.SetValue(Grid.RowProperty, 0);
-            MargemTotalMtoVendedorLabel.SetValue(Grid.ColumnProperty, 0);
-            MargemTotalMtoVendedorLabel.SetValue(Xamarin.Forms.View.HorizontalOptionsProperty, LayoutOptions.StartAndExpand);
-            StaticResourceExtension LabelCardModeloExtension1 = new StaticResourceExtension();
-            LabelCardModeloExtension1.Key = "LabelCardModelo";
-            MargemTotalMtoVendedorLabel.Style = LabelCardModeloExtension1.ProvideValue(new ServiceProvider()) as Style;
-            Recarga.Children.Add(MargemTotalMtoVendedorLabel);
-
-            Label MargemTotalMtoVendedorValorLabel = new Label();
-            MargemTotalMtoVendedorValorLabel.SetValue(Grid.RowProperty, 1);
-            MargemTotalMtoVendedorValorLabel.SetValue(Grid.ColumnProperty, 0);
-            MargemTotalMtoVendedorValorLabel.SetValue(Xamarin.Forms.View.HorizontalOptionsProperty, LayoutOptions.StartAndExpand);
-            MargemTotalMtoVendedorValorLabel.SetBinding(Label.TextProperty, new Binding { Path = "PcMargemFormatted", StringFormat = "{0}%" });
-            MargemTotalMtoVendedorValorLabel.TextColor = Color.Black;
-            MargemTotalMtoVendedorValorLabel.FontAttributes = new FontAttributesConverter().ConvertFromInvariantString("Bold") as FontAttributes? ?? new FontAttributes();
-            StaticResourceExtension SmallFontStyleExtension1 = new StaticResourceExtension();
-            SmallFontStyleExtension1.Key = "SmallFontStyle";
-            MargemTotalMtoVendedorValorLabel.Style = SmallFontStyleExtension1.ProvideValue(new ServiceProvider(staticResources: Enumerable.Empty<KeyValuePair<string, object>>())) as Style;
-            Recarga.Children.Add(MargemTotalMtoVendedorValorLabel);
-
-            Label QtdeVendasMtoVendedorLabel = new Label();
-            QtdeVendasMtoVendedorLabel.Text = "Pole Position";
-            QtdeVendasMtoVendedorLabel.SetValue(Grid.RowProperty, 0);
-            QtdeVendasMtoVendedorLabel.SetValue(Grid.ColumnProperty, 1);
-            QtdeVendasMtoVendedorLabel.SetValue(Xamarin.Forms.View.HorizontalOptionsProperty, LayoutOptions.EndAndExpand);
-            StaticResourceExtension LabelCardModeloExtension2 = new StaticResourceExtension();
-            LabelCardModeloExtension2.Key = "LabelCardModelo";
-            QtdeVendasMtoVendedorLabel.Style = LabelCardModeloExtension2.ProvideValue(new ServiceProvider(staticResources: Enumerable.Empty<KeyValuePair<string, object>>())) as Style;
-            Recarga.Children.Add(QtdeVendasMtoVendedorLabel);
-
-            Label QtdeVendasMtoVendedorValorLabel = new Label();
-            QtdeVendasMtoVendedorValorLabel.SetValue(Grid.RowProperty, 1);
-            QtdeVendasMtoVendedorValorLabel.SetValue(Grid.ColumnProperty, 1);
-            QtdeVendasMtoVendedorValorLabel.SetValue(Xamarin.Forms.View.HorizontalOptionsProperty, LayoutOptions.EndAndExpand);
-            // TEMPORESULTADOCARREADOR fills the Pole Position value and is the same field handed
-            // to the detail page on tap.
-            QtdeVendasMtoVendedorValorLabel.SetBinding(Label.TextProperty, new Binding { Path = "TEMPORESULTADOCARREADOR" });
-            QtdeVendasMtoVendedorValorLabel.TextColor = Color.Black;
-            QtdeVendasMtoVendedorValorLabel.FontAttributes = new FontAttributesConverter().ConvertFromInvariantString("Bold") as FontAttributes? ?? new FontAttributes();
-            StaticResourceExtension SmallFontStyleExtension2 = new StaticResourceExtension();
-            SmallFontStyleExtension2.Key = "SmallFontStyle";
-            QtdeVendasMtoVendedorValorLabel.Style = SmallFontStyleExtension2.ProvideValue(new ServiceProvider(staticResources: Enumerable.Empty<KeyValuePair<string, object>>())) as Style;
-            Recarga.Children.Add(QtdeVendasMtoVendedorValorLabel);
-
-            Label NomeVendedorMtoVendedorLabel = new Label();
-            NomeVendedorMtoVendedorLabel.SetValue(Grid.RowProperty, 2);
-            NomeVendedorMtoVendedorLabel.SetValue(Grid.ColumnProperty, 0);
-            NomeVendedorMtoVendedorLabel.SetValue(Grid.ColumnSpanProperty, 2);
-            NomeVendedorMtoVendedorLabel.SetValue(Xamarin.Forms.View.HorizontalOptionsProperty, LayoutOptions.CenterAndExpand);
-            NomeVendedorMtoVendedorLabel.SetValue(Xamarin.Forms.View.VerticalOptionsProperty, LayoutOptions.Center);
-            NomeVendedorMtoVendedorLabel.SetValue(Label.HorizontalTextAlignmentProperty, new TextAlignmentConverter().ConvertFromInvariantString("Center") as TextAlignment? ?? new TextAlignment());
-            NomeVendedorMtoVendedorLabel.SetBinding(Label.TextProperty, new Binding { Path = "NMVENDEDOR" });
-            NomeVendedorMtoVendedorLabel.TextColor = Color.Black;
-            NomeVendedorMtoVendedorLabel.FontAttributes = new FontAttributesConverter().ConvertFromInvariantString("Bold") as FontAttributes? ?? new FontAttributes();
-            StaticResourceExtension SmallFontStyleExtension3 = new StaticResourceExtension();
-            SmallFontStyleExtension3.Key = "SmallFontStyle";
-            NomeVendedorMtoVendedorLabel.Style = SmallFontStyleExtension3.ProvideValue(new ServiceProvider(staticResources: Enumerable.Empty<KeyValuePair<string, object>>())) as Style;
-            Recarga.Children.Add(NomeVendedorMtoVendedorLabel);
-
-            // Gray colours the two hidden labels, which are only added as extra children of the
-            // card grid.
-            StaticResourceExtension GrayExtension = new StaticResourceExtension();
-            GrayExtension.Key = "Gray";
-
-            // --------------------- Dados temporarios --------------------- //
-            Label temporarioLabel = new Label();
-            temporarioLabel.Text = "Pedidos/Venda";
-            temporarioLabel.TextColor = GrayExtension.ProvideValue(new ServiceProvider()) as Color? ?? Color.Default;
-            temporarioLabel.IsVisible = false;
-            Recarga.Children.Add(temporarioLabel);
-
-            Label temporarioValor = new Label();
-            temporarioValor.TextColor = GrayExtension.ProvideValue(new ServiceProvider()) as Color? ?? Color.Default;
-            temporarioValor.IsVisible = false;
-            Recarga.Children.Add(temporarioValor);
-
-            // The LightGray border here is read from Constant.Resources, not from
-            // Application.Current.Resources.
-            Frame Meuvalores = new Frame
-            {
-                BorderColor = (Color)Constant.Resources["LightGray"],
-                HorizontalOptions = LayoutOptions.FillAndExpand,
-                VerticalOptions = LayoutOptions.CenterAndExpand,
-                Margin = new Thickness(20, 5, 20, 5),
-                CornerRadius = 5,
-                HasShadow = false,
-                Content = Recarga
-            };
             return new DataTemplate(() =>
             {
+                Grid Recarga = new Grid
+                {
+                    HorizontalOptions = LayoutOptions.FillAndExpand,
+                    VerticalOptions = LayoutOptions.CenterAndExpand,
+                    Margin = new Thickness(-10)
+                };
+
+                Recarga.RowDefinitions.Add(new RowDefinition { Height = new GridLengthTypeConverter().ConvertFromInvariantString("Auto") as GridLength? ?? new GridLength() });
+                Recarga.RowDefinitions.Add(new RowDefinition { Height = new GridLengthTypeConverter().ConvertFromInvariantString("Auto") as GridLength? ?? new GridLength() });
+                Recarga.RowDefinitions.Add(new RowDefinition { Height = new GridLengthTypeConverter().ConvertFromInvariantString("Auto") as GridLength? ?? new GridLength() });
+                Recarga.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLengthTypeConverter().ConvertFromInvariantString("*") as GridLength? ?? new GridLength() });
+                Recarga.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLengthTypeConverter().ConvertFromInvariantString("*") as GridLength? ?? new GridLength() });
+
+                Label MargemTotalMtoVendedorLabel = new Label();
+                MargemTotalMtoVendedorLabel.Text = "Margem";
+                MargemTotalMtoVendedorLabel.SetValue(Grid.RowProperty, 0);
+                MargemTotalMtoVendedorLabel.SetValue(Grid.ColumnProperty, 0);
+                MargemTotalMtoVendedorLabel.SetValue(Xamarin.Forms.View.HorizontalOptionsProperty, LayoutOptions.StartAndExpand);
+                StaticResourceExtension LabelCardModeloExtension1 = new StaticResourceExtension();
+                LabelCardModeloExtension1.Key = "LabelCardModelo";
+                MargemTotalMtoVendedorLabel.Style = LabelCardModeloExtension1.ProvideValue(new ServiceProvider()) as Style;
+                Recarga.Children.Add(MargemTotalMtoVendedorLabel);
+
+                Label MargemTotalMtoVendedorValorLabel = new Label();
+                MargemTotalMtoVendedorValorLabel.SetValue(Grid.RowProperty, 1);
+                MargemTotalMtoVendedorValorLabel.SetValue(Grid.ColumnProperty, 0);
+                MargemTotalMtoVendedorValorLabel.SetValue(Xamarin.Forms.View.HorizontalOptionsProperty, LayoutOptions.StartAndExpand);
+                MargemTotalMtoVendedorValorLabel.SetBinding(Label.TextProperty, new Binding { Path = "PcMargemFormatted", StringFormat = "{0}%" });
+                MargemTotalMtoVendedorValorLabel.TextColor = Color.Black;
+                MargemTotalMtoVendedorValorLabel.FontAttributes = new FontAttributesConverter().ConvertFromInvariantString("Bold") as FontAttributes? ?? new FontAttributes();
+                StaticResourceExtension SmallFontStyleExtension1 = new StaticResourceExtension();
+                SmallFontStyleExtension1.Key = "SmallFontStyle";
+                MargemTotalMtoVendedorValorLabel.Style = SmallFontStyleExtension1.ProvideValue(new ServiceProvider(staticResources: Enumerable.Empty<KeyValuePair<string, object>>())) as Style;
+                Recarga.Children.Add(MargemTotalMtoVendedorValorLabel);
+
+                Label QtdeVendasMtoVendedorLabel = new Label();
+                QtdeVendasMtoVendedorLabel.Text = "Pole Position";
+                QtdeVendasMtoVendedorLabel.SetValue(Grid.RowProperty, 0);
+                QtdeVendasMtoVendedorLabel.SetValue(Grid.ColumnProperty, 1);
+                QtdeVendasMtoVendedorLabel.SetValue(Xamarin.Forms.View.HorizontalOptionsProperty, LayoutOptions.EndAndExpand);
+                StaticResourceExtension LabelCardModeloExtension2 = new StaticResourceExtension();
+                LabelCardModeloExtension2.Key = "LabelCardModelo";
+                QtdeVendasMtoVendedorLabel.Style = LabelCardModeloExtension2.ProvideValue(new ServiceProvider(staticResources: Enumerable.Empty<KeyValuePair<string, object>>())) as Style;
+                Recarga.Children.Add(QtdeVendasMtoVendedorLabel);
+
+                Label QtdeVendasMtoVendedorValorLabel = new Label();
+                QtdeVendasMtoVendedorValorLabel.SetValue(Grid.RowProperty, 1);
+                QtdeVendasMtoVendedorValorLabel.SetValue(Grid.ColumnProperty, 1);
+                QtdeVendasMtoVendedorValorLabel.SetValue(Xamarin.Forms.View.HorizontalOptionsProperty, LayoutOptions.EndAndExpand);
+                // TEMPORESULTADOCARREADOR fills the Pole Position value and is the same field handed
+                // to the detail page on tap.
+                QtdeVendasMtoVendedorValorLabel.SetBinding(Label.TextProperty, new Binding { Path = "TEMPORESULTADOCARREADOR" });
+                QtdeVendasMtoVendedorValorLabel.TextColor = Color.Black;
+                QtdeVendasMtoVendedorValorLabel.FontAttributes = new FontAttributesConverter().ConvertFromInvariantString("Bold") as FontAttributes? ?? new FontAttributes();
+                StaticResourceExtension SmallFontStyleExtension2 = new StaticResourceExtension();
+                SmallFontStyleExtension2.Key = "SmallFontStyle";
+                QtdeVendasMtoVendedorValorLabel.Style = SmallFontStyleExtension2.ProvideValue(new ServiceProvider(staticResources: Enumerable.Empty<KeyValuePair<string, object>>())) as Style;
+                Recarga.Children.Add(QtdeVendasMtoVendedorValorLabel);
+
+                Label NomeVendedorMtoVendedorLabel = new Label();
+                NomeVendedorMtoVendedorLabel.SetValue(Grid.RowProperty, 2);
+                NomeVendedorMtoVendedorLabel.SetValue(Grid.ColumnProperty, 0);
+                NomeVendedorMtoVendedorLabel.SetValue(Grid.ColumnSpanProperty, 2);
+                NomeVendedorMtoVendedorLabel.SetValue(Xamarin.Forms.View.HorizontalOptionsProperty, LayoutOptions.CenterAndExpand);
+                NomeVendedorMtoVendedorLabel.SetValue(Xamarin.Forms.View.VerticalOptionsProperty, LayoutOptions.Center);
+                NomeVendedorMtoVendedorLabel.SetValue(Label.HorizontalTextAlignmentProperty, new TextAlignmentConverter().ConvertFromInvariantString("Center") as TextAlignment? ?? new TextAlignment());
+                NomeVendedorMtoVendedorLabel.SetBinding(Label.TextProperty, new Binding { Path = "NMVENDEDOR" });
+                NomeVendedorMtoVendedorLabel.TextColor = Color.Black;
+                NomeVendedorMtoVendedorLabel.FontAttributes = new FontAttributesConverter().ConvertFromInvariantString("Bold") as FontAttributes? ?? new FontAttributes();
+                StaticResourceExtension SmallFontStyleExtension3 = new StaticResourceExtension();
+                SmallFontStyleExtension3.Key = "SmallFontStyle";
+                NomeVendedorMtoVendedorLabel.Style = SmallFontStyleExtension3.ProvideValue(new ServiceProvider(staticResources: Enumerable.Empty<KeyValuePair<string, object>>())) as Style;
+                Recarga.Children.Add(NomeVendedorMtoVendedorLabel);
+
+                // Gray colours the two hidden labels, which are only added as extra children of the
+                // card grid.
+                StaticResourceExtension GrayExtension = new StaticResourceExtension();
+                GrayExtension.Key = "Gray";
+
+                // --------------------- Dados temporarios --------------------- //
+                Label temporarioLabel = new Label();
+                temporarioLabel.Text = "Pedidos/Venda";
+                temporarioLabel.TextColor = GrayExtension.ProvideValue(new ServiceProvider()) as Color? ?? Color.Default;
+                temporarioLabel.IsVisible = false;
+                Recarga.Children.Add(temporarioLabel);
+
+                Label temporarioValor = new Label();
+                temporarioValor.TextColor = GrayExtension.ProvideValue(new ServiceProvider()) as Color? ?? Color.Default;
+                temporarioValor.IsVisible = false;
+                Recarga.Children.Add(temporarioValor);
+
+                // The LightGray border here is read from Constant.Resources, not from
+                // Application.Current.Resources.
+                Frame Meuvalores = new Frame
+                {
+                    BorderColor = (Color)Constant.Resources["LightGray"],
+                    HorizontalOptions = LayoutOptions.FillAndExpand,
+                    VerticalOptions = LayoutOptions.CenterAndExpand,
+                    Margin = new Thickness(20, 5, 20, 5),
+                    CornerRadius = 5,
+                    HasShadow = false,
+                    Content = Recarga
+                };
+
                 return new Grid
                 {
                     HorizontalOptions = LayoutOptions.FillAndExpand,
@@ -587,13 +592,25 @@ namespace DRAREZA.View.Venda
                     // Pole range content is hidden only when the indicator setting is
                     // Deshabilitado; otherwise it is left unchanged.
                     if (Constant.IndicadorPoleRange == (int)IndicadorPoleRange.Deshabilitado)
-                    ((Frame)((Grid)Carousel.ItemTemplate.CreateContent()).Children[0]).Content.IsVisible = false;
+                    AlteraCardsDoCarousel(meuValoresFrame => meuValoresFrame.Content.IsVisible = false);
                 }
             }
             catch
             {
                 await Application.Current.MainPage.DisplayAlert("Ops!", "Não existem dados na tabela de venda para o usuario.", "OK");
             }
+        }
+
+        // Wraps the carousel's template so that the change reaches every card it creates.
+        private void AlteraCardsDoCarousel(Action<Frame> alteracao)
+        {
+            DataTemplate template = Carousel.ItemTemplate;
+            Carousel.ItemTemplate = new DataTemplate(() =>
+            {
+                Grid card = (Grid)template.CreateContent();
+                alteracao((Frame)card.Children[0]);
+                return card;
+            });
         }
 
         public List<Models.VendaModel> retornaVendaUsuario(List<Models.VendaModel> UsuarioLogado, int cdUsuario, int cdEmpresa)
