@@ -32,60 +32,60 @@ namespace DRAREZA.View.Venda
             grid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
             grid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
 
-            Label label = new Label();
-            Grid.SetRow(label, 0);
-            Grid.SetColumn(label, 0);
-            label.HorizontalOptions = LayoutOptions.StartAndExpand;
-            label.Text = "Margem Total";
-            label.Style = (Style)GetStaticResource("LabelCardModelo");
-            grid.Children.Add(label);
+            Label lblMargemTitulo = new Label();
+            Grid.SetRow(lblMargemTitulo, 0);
+            Grid.SetColumn(lblMargemTitulo, 0);
+            lblMargemTitulo.HorizontalOptions = LayoutOptions.StartAndExpand;
+            lblMargemTitulo.Text = "Margem Total";
+            lblMargemTitulo.Style = (Style)GetStaticResource("LabelCardModelo");
+            grid.Children.Add(lblMargemTitulo);
 
-            Label label2 = new Label();
-            Grid.SetRow(label2, 1);
-            Grid.SetColumn(label2, 0);
-            label2.HorizontalOptions = LayoutOptions.StartAndExpand;
+            Label lblMargem = new Label();
+            Grid.SetRow(lblMargem, 1);
+            Grid.SetColumn(lblMargem, 0);
+            lblMargem.HorizontalOptions = LayoutOptions.StartAndExpand;
             // Only a percent sign is appended to the bound value, so a bound 12.5 shows as
             // "12.5%".
-            label2.SetBinding(Label.TextProperty, new Binding("PcMargemFormatted", stringFormat: "{0}%"));
-            label2.TextColor = Color.Black;
-            label2.FontAttributes = FontAttributes.Bold;
+            lblMargem.SetBinding(Label.TextProperty, new Binding("PcMargemFormatted", stringFormat: "{0}%"));
+            lblMargem.TextColor = Color.Black;
+            lblMargem.FontAttributes = FontAttributes.Bold;
             // TextColor and FontAttributes are set directly on the label, and directly set values
             // win over style setters, so this style cannot undo the black bold text.
-            label2.Style = (Style)GetStaticResource("SmallFontStyle");
-            grid.Children.Add(label2);
+            lblMargem.Style = (Style)GetStaticResource("SmallFontStyle");
+            grid.Children.Add(lblMargem);
 
-            Label label3 = new Label();
-            Grid.SetRow(label3, 0);
-            Grid.SetColumn(label3, 1);
-            label3.HorizontalOptions = LayoutOptions.EndAndExpand;
-            label3.Text = "Qtd. de vendas";
-            label3.Style = (Style)GetStaticResource("LabelCardModelo");
-            grid.Children.Add(label3);
+            Label lblVendasTitulo = new Label();
+            Grid.SetRow(lblVendasTitulo, 0);
+            Grid.SetColumn(lblVendasTitulo, 1);
+            lblVendasTitulo.HorizontalOptions = LayoutOptions.EndAndExpand;
+            lblVendasTitulo.Text = "Qtd. de vendas";
+            lblVendasTitulo.Style = (Style)GetStaticResource("LabelCardModelo");
+            grid.Children.Add(lblVendasTitulo);
 
-            Label label4 = new Label();
-            Grid.SetRow(label4, 1);
-            Grid.SetColumn(label4, 1);
-            label4.HorizontalOptions = LayoutOptions.EndAndExpand;
-            label4.SetBinding(Label.TextProperty, new Binding("QTVENDASTOTAL"));
-            label4.TextColor = Color.Black;
-            label4.FontAttributes = FontAttributes.Bold;
-            label4.Style = (Style)GetStaticResource("SmallFontStyle");
-            grid.Children.Add(label4);
+            Label lblVendas = new Label();
+            Grid.SetRow(lblVendas, 1);
+            Grid.SetColumn(lblVendas, 1);
+            lblVendas.HorizontalOptions = LayoutOptions.EndAndExpand;
+            lblVendas.SetBinding(Label.TextProperty, new Binding("QTVENDASTOTAL"));
+            lblVendas.TextColor = Color.Black;
+            lblVendas.FontAttributes = FontAttributes.Bold;
+            lblVendas.Style = (Style)GetStaticResource("SmallFontStyle");
+            grid.Children.Add(lblVendas);
 
-            Label label5 = new Label();
+            Label lblEmpresa = new Label();
             // The company name takes the third row and spans both columns so it is centred under
             // the two figures.
-            Grid.SetRow(label5, 2);
-            Grid.SetColumn(label5, 0);
-            Grid.SetColumnSpan(label5, 2);
-            label5.HorizontalOptions = LayoutOptions.CenterAndExpand;
-            label5.VerticalOptions = LayoutOptions.Center;
-            label5.HorizontalTextAlignment = TextAlignment.Center;
-            label5.SetBinding(Label.TextProperty, new Binding("DSEMPRESA"));
-            label5.TextColor = Color.Black;
-            label5.FontAttributes = FontAttributes.Bold;
-            label5.Style = (Style)GetStaticResource("SmallFontStyle");
-            grid.Children.Add(label5);
+            Grid.SetRow(lblEmpresa, 2);
+            Grid.SetColumn(lblEmpresa, 0);
+            Grid.SetColumnSpan(lblEmpresa, 2);
+            lblEmpresa.HorizontalOptions = LayoutOptions.CenterAndExpand;
+            lblEmpresa.VerticalOptions = LayoutOptions.Center;
+            lblEmpresa.HorizontalTextAlignment = TextAlignment.Center;
+            lblEmpresa.SetBinding(Label.TextProperty, new Binding("DSEMPRESA"));
+            lblEmpresa.TextColor = Color.Black;
+            lblEmpresa.FontAttributes = FontAttributes.Bold;
+            lblEmpresa.Style = (Style)GetStaticResource("SmallFontStyle");
+            grid.Children.Add(lblEmpresa);
 
             frame.Content = grid;
             viewCell.View = frame;
