@@ -226,9 +226,9 @@ namespace DRAREZA.Tests
         }
 
         [Fact]
-        public void Converter_inverte_nos_dois_sentidos()
+        public void InverseBoolConverter_inverte_nos_dois_sentidos()
         {
-            var conversor = new Converter();
+            var conversor = new InverseBoolConverter();
             Assert.Equal(false, conversor.Convert(true, typeof(bool), null, CultureInfo.CurrentCulture));
             Assert.Equal(true, conversor.ConvertBack(false, typeof(bool), null, CultureInfo.CurrentCulture));
         }

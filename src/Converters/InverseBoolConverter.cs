@@ -9,7 +9,7 @@ namespace DRAREZA.Converters
     /// Boolean inverter for bindings; both directions negate, and a value that is not a bool throws
     /// on the cast.
     /// </summary>
-    public class Converter : IValueConverter
+    public class InverseBoolConverter : IValueConverter
     {
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
