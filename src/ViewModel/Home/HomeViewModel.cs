@@ -81,24 +81,24 @@ namespace DRAREZA.ViewModel.Home
 
             if (InternetValidacao.IsConnected())
             {
-                VendaCarrosel carrosel = (await ApiVeiculo.BuscarNumerosDeVendaDeVeiculo()).Item2;
+                VendaCarrosel carrosel = (await ApiVeiculo.BuscarNumerosDeVendaDeVeiculo()).venda;
 
                 Vendas = new ObservableCollection<Periodo>
                 {
                     (new Dia {
-                        QTINSUMO = carrosel != null && carrosel.Dia != null ? (double) carrosel.Dia.QTINSUMO : 0,
+                        QTINSUMO = carrosel != null && carrosel.Dia != null ? carrosel.Dia.QTINSUMO : 0,
                         TipoPeriodo = "hoje"
                     }),
-                        (new Mes
-                        {
-                            QTINSUMO = carrosel != null && carrosel.Mes != null ? (double) carrosel.Mes.QTINSUMO : 0,
-                            TipoPeriodo = "mês"
-                        }),
-                            (new Trimestre
-                            {
-                                QTINSUMO = carrosel != null && carrosel.Trimestre != null ? (double) carrosel.Trimestre.QTINSUMO : 0,
-                                TipoPeriodo = "trimestre"
-                            })
+                    (new Mes
+                    {
+                        QTINSUMO = carrosel != null && carrosel.Mes != null ? carrosel.Mes.QTINSUMO : 0,
+                        TipoPeriodo = "mês"
+                    }),
+                    (new Trimestre
+                    {
+                        QTINSUMO = carrosel != null && carrosel.Trimestre != null ? carrosel.Trimestre.QTINSUMO : 0,
+                        TipoPeriodo = "trimestre"
+                    })
                 };
                 PCMARGEM = carrosel != null && carrosel.Mes != null ? carrosel.Mes.PcMargemFormatted : "0";
             }

@@ -205,28 +205,28 @@ namespace DRAREZA.ViewModel.Venda
         {
             if (InternetValidacao.IsConnected())
             {
-                VendaCarrosel carrosel = (await ApiVeiculo.BuscarNumerosDeVendaDeVeiculo()).Item2;
+                VendaCarrosel carrosel = (await ApiVeiculo.BuscarNumerosDeVendaDeVeiculo()).venda;
 
                 Vendas = new ObservableCollection<Periodo>
                 {
                     (new Dia
                     {
-                        VLMARGEM = carrosel != null && carrosel.Dia != null ? (double)carrosel.Dia.VLMARGEM : 0,
-                        PCMARGEM = carrosel != null && carrosel.Dia != null ? (double)carrosel.Dia.PCMARGEM : 0,
+                        VLMARGEM = carrosel != null && carrosel.Dia != null ? carrosel.Dia.VLMARGEM : 0,
+                        PCMARGEM = carrosel != null && carrosel.Dia != null ? carrosel.Dia.PCMARGEM : 0,
                         TipoPeriodo = "hoje"
                     }),
-                        (new Mes
-                        {
-                            VLMARGEM = carrosel != null && carrosel.Mes != null ? (double)carrosel.Mes.VLMARGEM : 0,
-                            PCMARGEM = carrosel != null && carrosel.Mes != null ? (double)carrosel.Mes.PCMARGEM : 0,
-                            TipoPeriodo = "mês"
-                        }),
-                        (new Trimestre
-                        {
-                            VLMARGEM = carrosel != null && carrosel.Trimestre != null ? (double)carrosel.Trimestre.VLMARGEM : 0,
-                            PCMARGEM = carrosel != null && carrosel.Trimestre != null ? (double)carrosel.Trimestre.PCMARGEM : 0,
-                            TipoPeriodo = "trimestre"
-                        })
+                    (new Mes
+                    {
+                        VLMARGEM = carrosel != null && carrosel.Mes != null ? carrosel.Mes.VLMARGEM : 0,
+                        PCMARGEM = carrosel != null && carrosel.Mes != null ? carrosel.Mes.PCMARGEM : 0,
+                        TipoPeriodo = "mês"
+                    }),
+                    (new Trimestre
+                    {
+                        VLMARGEM = carrosel != null && carrosel.Trimestre != null ? carrosel.Trimestre.VLMARGEM : 0,
+                        PCMARGEM = carrosel != null && carrosel.Trimestre != null ? carrosel.Trimestre.PCMARGEM : 0,
+                        TipoPeriodo = "trimestre"
+                    })
                 };
             }
             else
