@@ -34,8 +34,7 @@ namespace DRAREZA.Model.VendaCarrosel
                 return "-";
             }
 
-            decimal value = Convert.ToDecimal(VLMARGEM);
-            return value.ToString("C", System.Globalization.CultureInfo.CurrentCulture);
+            return Convert.ToDecimal(VLMARGEM).ToString("C", CultureInfo.CurrentCulture);
         }
         #endregion
     }

@@ -12,7 +12,7 @@ namespace DRAREZA.ViewModel.Estoque
     {
         private int _qtdVeiculosNovos;
         private ObservableCollection<Modelo> _modelos;
-        private ObservableCollection<Loja> _lojas { get; set; }
+        private ObservableCollection<Loja> _lojas;
 
         public int QtdVeiculosNovos
         {
